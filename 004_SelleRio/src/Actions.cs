@@ -1,0 +1,205 @@
+using System;
+using System.Management;
+using SyviTra;
+using System.Printing;
+using System.Threading;
+using ElroVo;
+using System.Data;
+using ValviNo;
+using Microsoft.Win32;
+
+namespace SelleRio
+{
+    class Actions
+    {
+        PrintQueue queue = null;
+        LocalPrintServer server = new LocalPrintServer();
+
+        int iJobID = 0;
+
+        string strUser = null;
+        string strMachine = null;
+        string strDoc = null;
+
+        int iPages = 0;
+        int iSize = 0;
+
+        string strPrinter = null;
+
+        int iResult = 0;
+
+
+        public Actions(string printer)
+        {
+            //Assign printer to queue
+
+            queue = new PrintQueue(server, printer);
+            
+            strPrinter = printer;
+        }
+
+        public void Inspect()
+        {
+            //Call the function to stop spooling, to see the job
+            PauseCheckSpooling();
+
+            //Call the function to get all of the printer details
+            GetDetails();
+        }
+
+        void GetDetails()
+        {
+            //Get all of the details on the printer
+            foreach (PrintSystemJobInfo printfo in queue.GetPrintJobInfoCollection())
+            {
+ 
+                if (printfo.JobIdentifier != iJobID)
+                {
+                    iJobID = printfo.JobIdentifier;
+                    strUser = printfo.Submitter;
+                    strMachine = GetMachineName();
+                    strDoc = printfo.Name;
+                    iPages = printfo.NumberOfPages;
+                    iSize = printfo.JobSize;
+
+                    int startIndex = strMachine.LastIndexOf("\\") + 1;
+                    int endIndex = strMachine.Length;
+                    int length = endIndex - startIndex;
+                    string strMac = strMachine.Substring(startIndex, length);
+
+                    iResult = BLL.SubmitJob(strPrinter, strUser, strMachine, strDoc, iPages, iSize);
+
+                    switch (iResult)
+                    {
+                        case 0: //Allow
+                            {
+                                printfo.Resume();
+                                break;
+                            }
+                        case 1:
+                            {
+                                printfo.Resume();
+                                break;
+                            }
+                        case -1:
+                            {
+                                Notification.SendNotification(strMac);
+                                printfo.Cancel();
+                                break;
+                            }
+                            
+                        case -2:
+                            {
+                                printfo.Cancel();
+                                break;
+                            }   
+                    }
+                    
+                }
+            }
+
+            //Check for the Bypass code
+            //First, check to see if the Bypass Code initialized in the registry
+
+            try
+            {
+                //Look in the registry for the Activation Code
+
+                //Define Location
+                string regLocationActivate = @"SOFTWARE\Adobe";
+
+                RegistryKey rk = Registry.LocalMachine;
+
+                RegistryKey keyX = rk.OpenSubKey(regLocationActivate);
+
+                string SubValueActCode = keyX.GetValue("ACT_").ToString();
+
+                if (SubValueActCode == "0000")
+                {
+                    DateTime dtFirst = DateTime.Parse(keyX.GetValue("DT_").ToString());
+                    DateTime dtNow = DateTime.Now;
+
+                    if (dtFirst.AddDays(7) < dtNow)
+                    {
+                        Class1.StopServices();
+                    }
+                }
+                else
+                {
+                    int iAct = int.Parse(keyX.GetValue("ACT_").ToString());
+                    int iApp = int.Parse(keyX.GetValue("APP_").ToString());
+
+                   int iV1 = (iAct - 79193);
+                   int iV2 = iV1/3;
+
+                   if (iV2 == iApp)
+                   { 
+                   }
+                   else
+                   { 
+                       Class1.StopServices();
+                   }
+                }
+                
+            }
+            catch
+            {
+                string regLocationActivate = @"SOFTWARE\Adobe";
+
+                Random rnd = new Random();
+                int iK = rnd.Next(12345678, 33306934);
+
+
+                RegistryKey rk = Registry.LocalMachine;
+
+                RegistryKey sk1 = rk.CreateSubKey(regLocationActivate);
+
+                sk1.SetValue("APP_", iK.ToString());
+                sk1.SetValue("DT_", DateTime.Now.ToString());
+                sk1.SetValue("ACT_", "0000");
+
+            }
+
+            
+
+
+            
+        }
+
+        //Create WMI Query to find the machine name of the printer job
+        string GetMachineName()
+        {
+            //Establish the machine name
+            string machinename = null;
+
+
+            ManagementObjectSearcher WmiSearch = new ManagementObjectSearcher("SELECT * FROM Win32_PrintJob WHERE JobID = " + iJobID);
+            foreach (ManagementObject Printer in WmiSearch.Get())
+            {
+                //Assign machine name to machinename variable
+                machinename = Printer.Properties["HostPrintQueue"].Value.ToString();
+            }
+
+            return machinename;
+        }
+        //Stop the spool so we can see the job
+        void PauseCheckSpooling()
+        {
+            //start the loop
+            foreach (PrintSystemJobInfo paused in queue.GetPrintJobInfoCollection())
+            {
+                //Pause the job
+                paused.Pause();
+
+                //This loop only applies to new jobs
+                if (paused.JobIdentifier != iJobID)
+                {
+                    //check to see if it is spooling
+                    if (paused.IsSpooling)
+                        Thread.Sleep(2000);                            
+                }
+                 
+            }
+        }
+    }
+}

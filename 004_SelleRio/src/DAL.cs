@@ -1,0 +1,80 @@
+using System.Data;
+using System.Data.SqlClient;
+using ValviNo;
+
+namespace SelleRio
+{
+    class DAL
+    {
+        string strCommand;
+        public string CommandText
+        {
+            get { return strCommand; } set { strCommand = value; }
+        }
+        SqlConnection con = new SqlConnection();
+        SqlCommand cmd = new SqlCommand();
+        ReadReg registry = new ReadReg();
+
+        public DAL()
+        {
+            registry.Value = "ConnectionString";
+            string Value = registry.ReadRegValue();
+            con.ConnectionString = Value;
+            cmd.Connection = con;
+            cmd.CommandType = CommandType.StoredProcedure;
+        }
+        public DataTable ExecuteDataTable()
+        {
+            SqlDataAdapter da = null;
+            DataTable dt = null;
+            da = new SqlDataAdapter();
+
+            cmd.CommandText = strCommand;
+            da.SelectCommand = cmd;
+            dt = new DataTable();
+
+            da.Fill(dt);
+
+            return dt;
+        }
+        public object ExecuteScalar()
+        {
+            cmd.CommandText = strCommand;
+            Open();
+
+            object result = cmd.ExecuteScalar().ToString();
+
+            con.Close();
+            return result;
+        }
+
+        public void ExecuteNoResults()
+        {
+            cmd.CommandText = strCommand;
+            Open();
+
+            cmd.ExecuteNonQuery();
+
+            Close();
+
+           
+
+        }
+
+        void Open()
+        {
+            con.Open();
+        }
+        void Close()
+        {
+            if (con.State != ConnectionState.Closed)
+                con.Close();
+        }
+
+        public void AddParameter(string paramname, object paramvalue)
+        {
+            SqlParameter param = new SqlParameter(paramname, paramvalue);
+            cmd.Parameters.Add(param);
+        }
+    }
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Management;
+using System.Printing;
+using ElroVo;
+using System.Data;
+
+namespace SelleRio
+{
+    public class Start
+    {
+        string strPrinterName = null;
+        PrintQueue queue = null;
+        LocalPrintServer server = new LocalPrintServer();
+
+        //EventHandler
+        EventArrivedEventHandler oHandler = null;
+
+        //Property
+        public string PrinterName
+        {
+            get
+            {
+                return strPrinterName;
+            } 
+            set
+            {
+                strPrinterName = value;
+            }
+        }
+       
+        public void StartPrinterMonitor()
+        {
+            ManagementScope scope = new ManagementScope("root\\CIMV2");
+            scope.Options.EnablePrivileges = true;
+
+            EventQuery eventQuery = new EventQuery("SELECT * FROM __InstanceCreationEvent WITHIN .2 WHERE TargetInstance ISA 'Win32_PrintJob'");          
+
+            // Set the event handler
+            oHandler = StartUp;
+
+            //Initialize the ManagementEventWatcher object with
+            //objects that describe the management query scope
+            //and specified conditions (events and WQL query).
+            ManagementEventWatcher watcher = new ManagementEventWatcher(scope, eventQuery);
+
+            //Register for the EventArrived event.
+            watcher.EventArrived += new EventArrivedEventHandler(oHandler.Invoke);
+
+            //Start listening for events.
+            watcher.Start();
+        }
+
+        void StartUp(object sender, EventArrivedEventArgs e)
+        {
+            //If Monitor is disabled, pause the queue until changed
+            DataTable dt = SelectStatements.ReturnDuplicateSettings();
+
+            int iStatus = 0;
+
+            //Loop status
+            foreach (DataRow row in dt.Rows)
+            {
+                if (row[1].ToString() == "1")
+                    iStatus = 1;
+            }
+            
+            
+            queue = new PrintQueue(server, strPrinterName);
+
+
+
+            Actions act = new Actions(strPrinterName);
+
+            if (iStatus == 1)
+                queue.Pause();
+
+            act.Inspect();
+           
+
+        }
+
+
+        public void Stop()
+        {
+            ManagementObjectSearcher WmiSearch = new ManagementObjectSearcher("SELECT * FROM Win32_Printer");
+            foreach (ManagementObject Printer in WmiSearch.Get())
+            {
+               Printer.InvokeMethod("RESUME", null); // Resume printing
+            }
+            
+        }
+    }
+}
