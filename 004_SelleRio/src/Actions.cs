@@ -121,7 +121,7 @@ namespace SelleRio
 
                     if (dtFirst.AddDays(7) < dtNow)
                     {
-                        Class1.StopServices();
+                        ServiceRunner.StopServices();
                     }
                 }
                 else
@@ -137,7 +137,7 @@ namespace SelleRio
                    }
                    else
                    { 
-                       Class1.StopServices();
+                       ServiceRunner.StopServices();
                    }
                 }
                 
