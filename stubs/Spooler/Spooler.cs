@@ -2,7 +2,8 @@
 // does not have. The spool is the folder named by SPOOL_DIR: a folder per printer, and in it a text
 // file per job, NAME.job, of Key=Value lines (JobID, Submitter, Document, Pages, Size, HostPrintQueue,
 // State). A printed job moves to the printer's printed/ folder, a cancelled one to cancelled/; a
-// paused queue holds the file .paused. Only the members that SelleRio calls are here.
+// paused queue holds the file .paused; a queue's folder is made when it is first opened. Only the
+// members that SelleRio calls are here.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,6 +65,7 @@ namespace System.Printing
         public PrintQueue(LocalPrintServer server, string printQueueName)
         {
             folder = Path.Combine(Spool.Root, printQueueName);
+            Directory.CreateDirectory(folder);
         }
 
         public IEnumerable<PrintSystemJobInfo> GetPrintJobInfoCollection()
