@@ -18,6 +18,7 @@ namespace Tests
 
         static string Monitor(string printer)
         {
+            Directory.CreateDirectory(Path.Combine(Spool, printer));
             Start monitor = new Start();
             monitor.PrinterName = printer;
             monitor.StartPrinterMonitor();
