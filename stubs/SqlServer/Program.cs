@@ -129,18 +129,20 @@ class Session(TcpClient client, string mariaDb)
         }
         try
         {
-            MySqlCommand call = new MySqlCommand("", db);
             List<string> names = new List<string>();
-            MySqlCommand lookup = new MySqlCommand("SELECT PARAMETER_NAME FROM information_schema.PARAMETERS WHERE SPECIFIC_SCHEMA = DATABASE() AND SPECIFIC_NAME = @name AND ROUTINE_TYPE = 'PROCEDURE' ORDER BY ORDINAL_POSITION", db);
-            lookup.Parameters.AddWithValue("@name", procedure);
-            using (MySqlDataReader reader = lookup.ExecuteReader())
-                while (reader.Read())
-                    names.Add(reader.GetString(0));
-            foreach (string name in sent.Keys.Where(n => !names.Contains(n, StringComparer.OrdinalIgnoreCase)))
-                return Error("Procedure or function '" + procedure + "' has no parameter named '@" + name + "'.");
+            using (MySqlCommand lookup = new MySqlCommand("SELECT PARAMETER_NAME FROM information_schema.PARAMETERS WHERE SPECIFIC_SCHEMA = DATABASE() AND SPECIFIC_NAME = @name AND ROUTINE_TYPE = 'PROCEDURE' ORDER BY ORDINAL_POSITION", db))
+            {
+                lookup.Parameters.AddWithValue("@name", procedure);
+                using (MySqlDataReader reader = lookup.ExecuteReader())
+                    while (reader.Read())
+                        names.Add(reader.GetString(0));
+            }
+            string unknown = sent.Keys.FirstOrDefault(n => !names.Contains(n, StringComparer.OrdinalIgnoreCase));
+            if (unknown != null)
+                return Error("Procedure or function '" + procedure + "' has no parameter named '@" + unknown + "'.");
+            using MySqlCommand call = new MySqlCommand("CALL `" + procedure.Replace("`", "``") + "`(" + string.Join(", ", names.Select((_, i) => "@p" + i)) + ")", db);
             for (int i = 0; i < names.Count; i++)
                 call.Parameters.AddWithValue("@p" + i, sent.GetValueOrDefault(names[i]) ?? DBNull.Value);
-            call.CommandText = "CALL `" + procedure.Replace("`", "``") + "`(" + string.Join(", ", names.Select((_, i) => "@p" + i)) + ")";
             using (MySqlDataReader reader = call.ExecuteReader())
                 return Tokens(w =>
                 {
