@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 
 namespace SelleRio
@@ -8,24 +7,21 @@ namespace SelleRio
     {
         /// <summary>
         /// The monitor: one Start for each printer in the database; it runs until a line is entered
-        /// or standard input ends.
+        /// or standard input ends, then resumes every printer (Stop resumes them all at once).
         /// </summary>
         static void Main()
         {
-            List<Start> monitors = new List<Start>();
             foreach (DataRow row in BLL.GetPrinters().Rows)
             {
                 Start monitor = new Start();
                 monitor.PrinterName = row["Name"].ToString();
                 monitor.StartPrinterMonitor();
-                monitors.Add(monitor);
                 Console.WriteLine("Monitoring " + monitor.PrinterName);
             }
 
             Console.ReadLine();
 
-            foreach (Start monitor in monitors)
-                monitor.Stop();
+            new Start().Stop();
         }
     }
 }
