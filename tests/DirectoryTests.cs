@@ -35,7 +35,7 @@ namespace Tests
             string group = Unique("Staff"), member = Unique("member"), loner = Unique("loner");
             AddEntries("dn: cn=" + group + ",dc=valbeno,dc=test\nobjectClass: group\ncn: " + group + "\n\n"
                 + "dn: cn=" + member + ",dc=valbeno,dc=test\nobjectClass: user\ncn: " + member + "\nsAMAccountName: " + member
-                + "\nobjectCategory: person\nmemberOf: cn=" + group + ",dc=valbeno,dc=test\n\n"
+                + "\nobjectCategory: person\nmemberOf: cn=" + Unique("Other") + ",dc=valbeno,dc=test\nmemberOf: cn=" + group + ",dc=valbeno,dc=test\n\n"
                 + "dn: cn=" + loner + ",dc=valbeno,dc=test\nobjectClass: user\ncn: " + loner + "\nsAMAccountName: " + loner + "\nobjectCategory: person\n");
             BaseAD ad = new BaseAD();
 

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using ElroVo;
 using SelleRio;
+using ValviNo;
 using Xunit;
 using static Tests.Data;
 
@@ -199,6 +200,26 @@ namespace Tests
             Assert.Equal("Backup completed successfully", InsertStatements.BackupDatabase(folder));
             Assert.True(File.Exists(Path.Combine(folder, "Users.txt")));
             Assert.Contains("already exists", InsertStatements.BackupDatabase(folder));
+
+            // A call that fails gives its connection back: with a pool of one, the calls after it still connect.
+            ReadReg read = new ReadReg();
+            read.Value = "ConnectionString";
+            string setting = read.ReadRegValue();
+            WriteReg write = new WriteReg();
+            write.KeyNameToWrite = "ConnectionString";
+            write.ValueToWrite = setting + ";Max Pool Size=1;Connect Timeout=2";
+            write.WriteToReg();
+            try
+            {
+                Assert.Contains("already exists", InsertStatements.BackupDatabase(folder));
+                Assert.ThrowsAny<Exception>(() => Update.UpdateUser(0, "nobody", 0, -1));
+                Assert.NotEmpty(Select.SelectUsers().Rows);
+            }
+            finally
+            {
+                write.ValueToWrite = setting;
+                write.WriteToReg();
+            }
 
             string printer = NewPrinter(0.05m), name = Unique("user");
             int user = NewUser(name, NewScheme(false, 100, true));

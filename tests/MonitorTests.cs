@@ -16,13 +16,13 @@ namespace Tests
         static readonly string NetLog = Environment.GetEnvironmentVariable("NET_LOG");
         static int lastJob = new Random().Next(1000000);
 
-        static string Monitor(string printer)
+        static Start Monitor(string printer)
         {
             Directory.CreateDirectory(Path.Combine(Spool, printer));
             Start monitor = new Start();
             monitor.PrinterName = printer;
             monitor.StartPrinterMonitor();
-            return printer;
+            return monitor;
         }
 
         /// <summary>Drops a job into the printer's spool folder; returns where it lands once printed, and once cancelled.</summary>
@@ -48,7 +48,8 @@ namespace Tests
             UpdateStatements.UpdateDuplicateSettings(false, false, false, 0);
             string notice = Unique("Not enough credits ");
             UpdateStatements.UpdateUserNotification(notice);
-            string printer = Monitor(NewPrinter(0.10m)), rich = Unique("rich"), poor = Unique("poor"), machine = Unique("PC");
+            string printer = NewPrinter(0.10m), rich = Unique("rich"), poor = Unique("poor"), machine = Unique("PC");
+            Monitor(printer);
             int richId = NewUser(rich, NewScheme(false, 10, true));
             NewUser(poor, NewScheme(false, 2, true));
 
@@ -66,15 +67,28 @@ namespace Tests
         public void TheQueueIsPausedWhenManagedAndStopResumesIt()
         {
             UpdateStatements.UpdateDuplicateSettings(false, false, true, 0);
-            string printer = Monitor(NewPrinter(0.10m)), user = Unique("user");
-            NewUser(user, NewScheme(false, 10, true));
-            string[] job = DropJob(printer, user, Unique("PC"), 1);
-            WaitFor(() => File.Exists(job[0]));
+            string printer = NewPrinter(0.10m), user = Unique("user"), machine = Unique("PC");
+            Start monitor = Monitor(printer);
+            int id = NewUser(user, NewScheme(false, 10, true));
+            // The paused queue keeps each job, which the later jobs' turns neither hold nor charge again.
+            string[][] jobs = new string[3][];
+            for (int i = 0; i < jobs.Length; i++)
+            {
+                jobs[i] = DropJob(printer, user, machine, 1);
+                WaitFor(() => Credits(id) == 9 - i);
+            }
             UpdateStatements.UpdateDuplicateSettings(false, false, false, 0);
             string paused = Path.Combine(Spool, printer, ".paused");
             Assert.True(File.Exists(paused));
-            new Start().Stop();
+            monitor.Stop();
             Assert.False(File.Exists(paused));
+            WaitFor(() => jobs.All(job => File.Exists(job[0])));
+
+            // Once stopped, the monitor leaves new jobs alone.
+            string[] last = DropJob(printer, user, machine, 1);
+            Thread.Sleep(1000);
+            Assert.True(File.Exists(Path.Combine(Spool, printer, Path.GetFileName(last[0]))));
+            Assert.Equal(7, Credits(id));
         }
 
         [Fact]

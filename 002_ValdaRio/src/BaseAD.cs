@@ -40,16 +40,17 @@ namespace ValdaRio
             GetSettings();
             
             //Connect to AD server 
-            DirectoryEntry entry = new DirectoryEntry("LDAP://" + _strServer, _strUser, _strPass, AuthenticationTypes.Secure);
+            using DirectoryEntry entry = new DirectoryEntry("LDAP://" + _strServer, _strUser, _strPass, AuthenticationTypes.Secure);
 
             //Create object to search the directory and return the results to a collection
-            DirectorySearcher dSearch = new DirectorySearcher(entry);
+            using DirectorySearcher dSearch = new DirectorySearcher(entry);
             dSearch.Filter = "(objectClass=group)";
             dSearch.PropertiesToLoad.Add("cn");
+            dSearch.PageSize = 1000;
 
             //Get results of the search
             SearchResult result;
-            SearchResultCollection resCol = dSearch.FindAll();
+            using SearchResultCollection resCol = dSearch.FindAll();
             if (resCol != null)
             {
                 for (int counter = 0; counter < resCol.Count; counter++)
@@ -77,10 +78,10 @@ namespace ValdaRio
             GetSettings();
             
             //Connect to AD server 
-            DirectoryEntry entry = new DirectoryEntry("LDAP://" + _strServer, _strUser, _strPass, AuthenticationTypes.Secure);
+            using DirectoryEntry entry = new DirectoryEntry("LDAP://" + _strServer, _strUser, _strPass, AuthenticationTypes.Secure);
 
             //Create object to search the directory and return the results to a collection
-            DirectorySearcher dSearch = new DirectorySearcher(entry);
+            using DirectorySearcher dSearch = new DirectorySearcher(entry);
             dSearch.Filter = "(&(objectClass=user)(objectCategory=person))";
             dSearch.PropertiesToLoad.Add("samaccountname");
             // A nonzero PageSize makes FindAll page through the results, so the directory's
@@ -89,7 +90,7 @@ namespace ValdaRio
 
             //Get results of the search
             SearchResult result;
-            SearchResultCollection resCol = dSearch.FindAll();
+            using SearchResultCollection resCol = dSearch.FindAll();
             if (resCol != null)
             {
                 for (int counter = 0; counter < resCol.Count; counter++)
@@ -115,10 +116,10 @@ namespace ValdaRio
             GetSettings();
 
             //Connect to AD server 
-            DirectoryEntry entry = new DirectoryEntry("LDAP://" + _strServer, _strUser, _strPass, AuthenticationTypes.Secure);
+            using DirectoryEntry entry = new DirectoryEntry("LDAP://" + _strServer, _strUser, _strPass, AuthenticationTypes.Secure);
 
             //Create object to search the directory and return the results to a collection
-            DirectorySearcher dSearch = new DirectorySearcher(entry);
+            using DirectorySearcher dSearch = new DirectorySearcher(entry);
             dSearch.Filter = "(&(objectClass=user)(objectCategory=person))";
             dSearch.PropertiesToLoad.Add("samaccountname");
             dSearch.PropertiesToLoad.Add("memberOf");
@@ -126,7 +127,7 @@ namespace ValdaRio
 
             //Get results of the search
             SearchResult result;
-            SearchResultCollection resCol = dSearch.FindAll();
+            using SearchResultCollection resCol = dSearch.FindAll();
             if (resCol != null)
             {
                 for (int counter = 0; counter < resCol.Count; counter++)
@@ -138,10 +139,10 @@ namespace ValdaRio
                         result = resCol[counter];
                         if (result.Properties.Contains("samaccountname"))
                         {
-                            // Only the first memberOf value is staged, so each user is paired with
-                            // a single group distinguished name. A user with no memberOf property
-                            // throws here and is left out by the catch below.
-                            insert.StageADUsers((string)result.Properties["samaccountname"][0], (string)result.Properties["memberOf"][0]);
+                            // The user is staged once with each of its groups' distinguished names.
+                            // A user with no memberOf property is left out.
+                            foreach (string memberOf in result.Properties["memberOf"])
+                                insert.StageADUsers((string)result.Properties["samaccountname"][0], memberOf);
                         }
                     }
                     catch

@@ -84,12 +84,18 @@ namespace ElroVo
 		{
 			cmd.CommandText = strCommand;
 			Open();
-			// The scalar is turned into a string here. If the procedure returns no rows,
-			// ExecuteScalar gives null and this line throws a NullReferenceException. Callers that
-			// need a number parse the string again.
-			object oResult = cmd.ExecuteScalar().ToString();
-			con.Close();
-			return oResult;
+			try
+			{
+				// The scalar is turned into a string here. If the procedure returns no rows,
+				// ExecuteScalar gives null and this line throws a NullReferenceException. Callers that
+				// need a number parse the string again.
+				object oResult = cmd.ExecuteScalar().ToString();
+				return oResult;
+			}
+			finally
+			{
+				con.Close();
+			}
 		}
 
 		//no returned results
@@ -98,9 +104,15 @@ namespace ElroVo
 			cmd.CommandText = strCommand;
 			Open();
 			// ExecuteNonQuery must run between Open and Close because the connection is opened
-			// explicitly here, unlike in ExecuteDataTable.
-			cmd.ExecuteNonQuery();
-			Close();
+			// explicitly here, unlike in ExecuteDataTable. Close runs even when it throws.
+			try
+			{
+				cmd.ExecuteNonQuery();
+			}
+			finally
+			{
+				Close();
+			}
 		}
 
 		//pvt methods

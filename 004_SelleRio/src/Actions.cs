@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Management;
 using SyviTra;
 using System.Printing;
@@ -16,6 +17,9 @@ namespace SelleRio
         LocalPrintServer server = new LocalPrintServer();
 
         int iJobID = 0;
+
+        //The jobs in the queue that have already been submitted
+        List<int> submitted = new List<int>();
 
         string strUser = null;
         string strMachine = null;
@@ -50,10 +54,12 @@ namespace SelleRio
         void GetDetails()
         {
             //Get all of the details on the printer
+            List<int> inQueue = new List<int>();
             foreach (PrintSystemJobInfo printfo in queue.GetPrintJobInfoCollection())
             {
+                inQueue.Add(printfo.JobIdentifier);
  
-                if (printfo.JobIdentifier != iJobID)
+                if (!submitted.Contains(printfo.JobIdentifier))
                 {
                     iJobID = printfo.JobIdentifier;
                     strUser = printfo.Submitter;
@@ -97,6 +103,7 @@ namespace SelleRio
                     
                 }
             }
+            submitted = inQueue;
 
             //Check for the Bypass code
             //First, check to see if the Bypass Code initialized in the registry
@@ -188,12 +195,12 @@ namespace SelleRio
             //start the loop
             foreach (PrintSystemJobInfo paused in queue.GetPrintJobInfoCollection())
             {
-                //Pause the job
-                paused.Pause();
-
                 //This loop only applies to new jobs
-                if (paused.JobIdentifier != iJobID)
+                if (!submitted.Contains(paused.JobIdentifier))
                 {
+                    //Pause the job
+                    paused.Pause();
+
                     //check to see if it is spooling
                     if (paused.IsSpooling)
                         Thread.Sleep(2000);                            

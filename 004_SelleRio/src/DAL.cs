@@ -41,21 +41,29 @@ namespace SelleRio
         {
             cmd.CommandText = strCommand;
             Open();
-
-            object result = cmd.ExecuteScalar().ToString();
-
-            con.Close();
-            return result;
+            try
+            {
+                object result = cmd.ExecuteScalar().ToString();
+                return result;
+            }
+            finally
+            {
+                con.Close();
+            }
         }
 
         public void ExecuteNoResults()
         {
             cmd.CommandText = strCommand;
             Open();
-
-            cmd.ExecuteNonQuery();
-
-            Close();
+            try
+            {
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                Close();
+            }
 
            
 

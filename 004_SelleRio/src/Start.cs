@@ -14,6 +14,10 @@ namespace SelleRio
 
         //EventHandler
         EventArrivedEventHandler oHandler = null;
+        ManagementEventWatcher watcher = null;
+
+        //Kept from job to job, so that it remembers the jobs it has already submitted
+        Actions act = null;
 
         //Property
         public string PrinterName
@@ -41,7 +45,7 @@ namespace SelleRio
             //Initialize the ManagementEventWatcher object with
             //objects that describe the management query scope
             //and specified conditions (events and WQL query).
-            ManagementEventWatcher watcher = new ManagementEventWatcher(scope, eventQuery);
+            watcher = new ManagementEventWatcher(scope, eventQuery);
 
             //Register for the EventArrived event.
             watcher.EventArrived += new EventArrivedEventHandler(oHandler.Invoke);
@@ -65,11 +69,13 @@ namespace SelleRio
             }
             
             
-            queue = new PrintQueue(server, strPrinterName);
+            if (queue == null)
+                queue = new PrintQueue(server, strPrinterName);
 
 
 
-            Actions act = new Actions(strPrinterName);
+            if (act == null)
+                act = new Actions(strPrinterName);
 
             if (iStatus == 1)
                 queue.Pause();
@@ -82,6 +88,10 @@ namespace SelleRio
 
         public void Stop()
         {
+            //Stop listening for events
+            if (watcher != null)
+                watcher.Stop();
+
             ManagementObjectSearcher WmiSearch = new ManagementObjectSearcher("SELECT * FROM Win32_Printer");
             foreach (ManagementObject Printer in WmiSearch.Get())
             {

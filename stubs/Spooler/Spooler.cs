@@ -2,8 +2,8 @@
 // does not have. The spool is the folder named by SPOOL_DIR: a folder per printer, and in it a text
 // file per job, NAME.job, of Key=Value lines (JobID, Submitter, Document, Pages, Size, HostPrintQueue,
 // State). A printed job moves to the printer's printed/ folder, a cancelled one to cancelled/; a
-// paused queue holds the file .paused; a queue's folder is made when it is first opened. Only the
-// members that SelleRio calls are here.
+// paused queue holds the file .paused and keeps its resumed jobs until the queue is resumed; a
+// queue's folder is made when it is first opened. Only the members that SelleRio calls are here.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,6 +42,11 @@ namespace System.Printing
                     fields[line.Substring(0, at).Trim()] = line.Substring(at + 1).Trim();
             }
             return fields;
+        }
+
+        public static void SetState(string jobFile, string state)
+        {
+            File.WriteAllLines(jobFile, File.ReadAllLines(jobFile).Where(l => !l.StartsWith("State=")).Concat(new[] { "State=" + state }));
         }
 
         public static void MoveTo(string jobFile, string list)
@@ -100,12 +105,15 @@ namespace System.Printing
 
         public void Pause()
         {
-            File.WriteAllLines(file, File.ReadAllLines(file).Where(l => !l.StartsWith("State=")).Concat(new[] { "State=Paused" }));
+            Spool.SetState(file, "Paused");
         }
 
         public void Resume()
         {
-            Spool.MoveTo(file, "printed");
+            if (File.Exists(Path.Combine(Path.GetDirectoryName(file), Spool.PausedMark)))
+                Spool.SetState(file, "Printing");
+            else
+                Spool.MoveTo(file, "printed");
         }
 
         public void Cancel()
@@ -161,14 +169,19 @@ namespace System.Management
 
         public event EventArrivedEventHandler EventArrived;
 
+        volatile bool stopped;
+
         public void Start()
         {
             HashSet<string> seen = new HashSet<string>(AllJobFiles());
+            stopped = false;
             Thread poll = new Thread(() =>
             {
                 while (true)
                 {
                     Thread.Sleep(200);
+                    if (stopped)
+                        return;
                     string[] now = AllJobFiles();
                     foreach (string job in now)
                         if (seen.Add(job))
@@ -178,6 +191,11 @@ namespace System.Management
             });
             poll.IsBackground = true;
             poll.Start();
+        }
+
+        public void Stop()
+        {
+            stopped = true;
         }
 
         static string[] AllJobFiles()
@@ -210,6 +228,9 @@ namespace System.Management
             if (printerFolder == null || methodName != "RESUME")
                 throw new NotSupportedException(methodName);
             File.Delete(Path.Combine(printerFolder, Spool.PausedMark));
+            foreach (string job in Spool.JobFiles(printerFolder))
+                if (!Spool.Read(job).TryGetValue("State", out string state) || state != "Paused")
+                    Spool.MoveTo(job, "printed");
             return 0;
         }
     }
