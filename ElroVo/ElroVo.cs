@@ -276,10 +276,10 @@ namespace ElroVo
 		//get credit history for a user
 		public DataTable UserCreditAllocationHistory(int user)
 		{
-			BaseDAL bal = new BaseDAL();
-			bal.CommandText = "usp_UserCreditHistory";
-			bal.AddParameter("@UserID",user);
-			return bal.ExecuteDataTable();
+			BaseDAL baseDAL = new BaseDAL();
+			baseDAL.CommandText = "usp_UserCreditHistory";
+			baseDAL.AddParameter("@UserID",user);
+			return baseDAL.ExecuteDataTable();
 		}
 
 		//return credit scheeme names only for listing
@@ -378,11 +378,11 @@ namespace ElroVo
 		//gets the id of the default scheme
 		public int ReturnDefaultScheme()
 		{
-		BaseDAL bal = new BaseDAL();
-		bal.CommandText = "usp_GetDefaultScheme";
+		BaseDAL baseDAL = new BaseDAL();
+		baseDAL.CommandText = "usp_GetDefaultScheme";
 // The scalar arrives as a string, so a non-numeric or empty result makes int.Parse throw a
 // FormatException.
-return int.Parse(bal.ExecuteScalar().ToString());
+return int.Parse(baseDAL.ExecuteScalar().ToString());
 		}
 		
 		//-----------------------------
@@ -390,9 +390,9 @@ return int.Parse(bal.ExecuteScalar().ToString());
 
 		public static DataTable ReturnDuplicateSettings()
 		{
-			BaseDAL ds = new BaseDAL();
-			ds.CommandText = "usp_ReturnDuplicateSettings";
-			return ds.ExecuteDataTable();
+			BaseDAL baseDAL = new BaseDAL();
+			baseDAL.CommandText = "usp_ReturnDuplicateSettings";
+			return baseDAL.ExecuteDataTable();
 		}
 
 
@@ -406,13 +406,13 @@ return int.Parse(bal.ExecuteScalar().ToString());
 		//----------------------
 		//user groups
 
-		public void AddUserGroup(string _strGroup, bool _bOverride, int _iSchedule)
+		public void AddUserGroup(string _strGroup, bool _bOverride, int _iSchemeID)
 		{
 			BaseDAL baseDAL = new BaseDAL();
 			baseDAL.CommandText = "usp_UserGroup";
 			baseDAL.AddParameter("@GroupName", _strGroup);
 			baseDAL.AddParameter("@Override", _bOverride);
-			baseDAL.AddParameter("@SchemeID", _iSchedule);
+			baseDAL.AddParameter("@SchemeID", _iSchemeID);
 			// On usp_UserGroup, Method 1 inserts, Method 2 updates and Method 3 deletes, as used
 			// across these classes.
 			baseDAL.AddParameter("@Method", 1);
@@ -421,14 +421,14 @@ return int.Parse(bal.ExecuteScalar().ToString());
 		}
 
 		//with return of the new group id
-		public int AddUserGroup(string _strGroup, bool _bOverride, int _iSchedule, bool isAD)
+		public int AddUserGroup(string _strGroup, bool _bOverride, int _iSchemeID, bool isAD)
 		{
 			BaseDAL baseDAL = new BaseDAL();
 			//call this one first and int to an integer and return to the calling script so that the group id can be used
 			baseDAL.CommandText = "usp_UserGroup";
 			baseDAL.AddParameter("@GroupName", _strGroup);
 			baseDAL.AddParameter("@Override", _bOverride);
-			baseDAL.AddParameter("@SchemeID", _iSchedule);
+			baseDAL.AddParameter("@SchemeID", _iSchemeID);
 			baseDAL.AddParameter("@Method", 1);
 			baseDAL.ExecuteNoResults();
 			// The insert parameters must be cleared here. Otherwise @GroupName, @Override,
@@ -527,15 +527,15 @@ return int.Parse(bal.ExecuteScalar().ToString());
 		//CreditSchemes
 
 		//insert without autoschedule options
-		public void AddCreditScheme(string name , bool resinc , bool autoschedule , int credits , bool jp)
+		public void AddCreditScheme(string name , bool resetIncrease , bool autoschedule , int credits , bool jobsPages)
 		{
 			BaseDAL baseDAL = new BaseDAL();
 			baseDAL.CommandText = "usp_Schemes";
 			baseDAL.AddParameter("@Name",name);
-			baseDAL.AddParameter("@ResetIncrease",resinc);
+			baseDAL.AddParameter("@ResetIncrease",resetIncrease);
 			baseDAL.AddParameter("@AutoSchedule",autoschedule);
 			baseDAL.AddParameter("@Credits",credits);
-			baseDAL.AddParameter("@JobsPages",jp);
+			baseDAL.AddParameter("@JobsPages",jobsPages);
 			// This overload has no schedule, so both schedule parameters are given null values.
 			// The overload below fills them in instead.
 			baseDAL.AddParameter("@ScheduleType",null);
@@ -548,15 +548,15 @@ return int.Parse(bal.ExecuteScalar().ToString());
 		}
 	
 		//overloaded to insert with autoschedule options
-		public void AddCreditScheme(string name , bool resinc , bool autoschedule , int credits , bool jp, int schedule, DateTime update)
+		public void AddCreditScheme(string name , bool resetIncrease , bool autoschedule , int credits , bool jobsPages, int schedule, DateTime update)
 		{
 			BaseDAL baseDAL = new BaseDAL();
 			baseDAL.CommandText = "usp_Schemes";
 			baseDAL.AddParameter("@Name",name);
-			baseDAL.AddParameter("@ResetIncrease",resinc);
+			baseDAL.AddParameter("@ResetIncrease",resetIncrease);
 			baseDAL.AddParameter("@AutoSchedule",autoschedule);
 			baseDAL.AddParameter("@Credits",credits);
-			baseDAL.AddParameter("@JobsPages",jp);
+			baseDAL.AddParameter("@JobsPages",jobsPages);
 			baseDAL.AddParameter("@ScheduleType",schedule);
 			baseDAL.AddParameter("@NextUpdate",update);
 			baseDAL.AddParameter("@SchemeID",null);
@@ -566,18 +566,18 @@ return int.Parse(bal.ExecuteScalar().ToString());
 
 		public static void SchemeAllocate(int _iSchemeID)
 		{
-		BaseDAL bal = new BaseDAL();
-		bal.CommandText = "usp_SchemeAutoAllocate";
-		bal.AddParameter("@SchemeID" , _iSchemeID);
-		bal.ExecuteNoResults();
+		BaseDAL baseDAL = new BaseDAL();
+		baseDAL.CommandText = "usp_SchemeAutoAllocate";
+		baseDAL.AddParameter("@SchemeID" , _iSchemeID);
+		baseDAL.ExecuteNoResults();
 		}
 
 		public static void SchemeSkipNext(int _iSchemeID)
 		{
-		BaseDAL bal = new BaseDAL();
-		bal.CommandText = "usp_SchemeSkipNext";
-		bal.AddParameter("@SchemeID" , _iSchemeID);
-		bal.ExecuteNoResults();
+		BaseDAL baseDAL = new BaseDAL();
+		baseDAL.CommandText = "usp_SchemeSkipNext";
+		baseDAL.AddParameter("@SchemeID" , _iSchemeID);
+		baseDAL.ExecuteNoResults();
 
 		}
 		
@@ -595,10 +595,10 @@ return int.Parse(bal.ExecuteScalar().ToString());
 			// exception.
 			try
 			{
-				BaseDAL bal = new BaseDAL();
-				bal.CommandText = "usp_BackupDatabase";
-				bal.AddParameter("@Path",path);
-				bal.ExecuteNoResults();
+				BaseDAL baseDAL = new BaseDAL();
+				baseDAL.CommandText = "usp_BackupDatabase";
+				baseDAL.AddParameter("@Path",path);
+				baseDAL.ExecuteNoResults();
 // This exact text is returned only when the procedure completed without throwing.
 return "Backup completed successfully";
 			}
@@ -622,13 +622,13 @@ return exception.Message;
 		//usergroups
 
 		//update user group
-		public void UpdateUserGroup(int _iId, string _strName, bool _bOverride , int _iSchedule)
+		public void UpdateUserGroup(int _iId, string _strName, bool _bOverride , int _iSchemeID)
 		{
 			BaseDAL baseDAL = new BaseDAL();
 			baseDAL.CommandText = "usp_UserGroup";
 			baseDAL.AddParameter("@GroupName" , _strName);
 			baseDAL.AddParameter("@Override" , _bOverride);
-			baseDAL.AddParameter("@SchemeID" , _iSchedule);
+			baseDAL.AddParameter("@SchemeID" , _iSchemeID);
 			baseDAL.AddParameter("@ID" , _iId);
 			baseDAL.AddParameter("@Method",2);
 			baseDAL.ExecuteNoResults();
@@ -761,15 +761,15 @@ return "";
 		//credit schemes
 
 		//version without autoschedule options
-		public void EditCreditScheme(int _iSchemeID , string name , bool resinc , bool autoschedule , int credits , bool jp)
+		public void EditCreditScheme(int _iSchemeID , string name , bool resetIncrease , bool autoschedule , int credits , bool jobsPages)
 		{
 			BaseDAL baseDAL = new BaseDAL();
 			baseDAL.CommandText = "usp_Schemes";
 			baseDAL.AddParameter("@Name",name);
-			baseDAL.AddParameter("@ResetIncrease",resinc);
+			baseDAL.AddParameter("@ResetIncrease",resetIncrease);
 			baseDAL.AddParameter("@AutoSchedule",autoschedule);
 			baseDAL.AddParameter("@Credits",credits);
-			baseDAL.AddParameter("@JobsPages",jp);
+			baseDAL.AddParameter("@JobsPages",jobsPages);
 			baseDAL.AddParameter("@ScheduleType",null);
 			baseDAL.AddParameter("@NextUpdate",null);
 			baseDAL.AddParameter("@SchemeID",_iSchemeID);
@@ -779,15 +779,15 @@ return "";
 		
 
 		//version with
-		public void EditCreditScheme(int _iSchemeID , string name , bool resinc , bool autoschedule , int credits , bool jp, int schedule , DateTime update)
+		public void EditCreditScheme(int _iSchemeID , string name , bool resetIncrease , bool autoschedule , int credits , bool jobsPages, int schedule , DateTime update)
 		{
 			BaseDAL baseDAL = new BaseDAL();
 			baseDAL.CommandText = "usp_Schemes";
 			baseDAL.AddParameter("@Name",name);
-			baseDAL.AddParameter("@ResetIncrease",resinc);
+			baseDAL.AddParameter("@ResetIncrease",resetIncrease);
 			baseDAL.AddParameter("@AutoSchedule",autoschedule);
 			baseDAL.AddParameter("@Credits",credits);
-			baseDAL.AddParameter("@JobsPages",jp);
+			baseDAL.AddParameter("@JobsPages",jobsPages);
 			baseDAL.AddParameter("@ScheduleType",schedule);
 			baseDAL.AddParameter("@NextUpdate",update);
 			baseDAL.AddParameter("@SchemeID",_iSchemeID);
@@ -800,13 +800,13 @@ return "";
 
 		public static void UpdateDuplicateSettings(bool detect, bool delete , bool manage , int delay)
 		{
-			BaseDAL ds = new BaseDAL();
-			ds.CommandText = "usp_DuplicateSettings";
-			ds.AddParameter("@DetectDups",detect);
-			ds.AddParameter("@DeleteDups",delete);
-			ds.AddParameter("@ManageQueue",manage);
-			ds.AddParameter("@Delay",delay);
-			ds.ExecuteNoResults();
+			BaseDAL baseDAL = new BaseDAL();
+			baseDAL.CommandText = "usp_DuplicateSettings";
+			baseDAL.AddParameter("@DetectDups",detect);
+			baseDAL.AddParameter("@DeleteDups",delete);
+			baseDAL.AddParameter("@ManageQueue",manage);
+			baseDAL.AddParameter("@Delay",delay);
+			baseDAL.ExecuteNoResults();
 
 		}
 
@@ -873,11 +873,11 @@ return "";
 
 		public static void ArchiveDatabase(DateTime date)
 		{
-		BaseDAL bal = new BaseDAL();
-		bal.CommandText = "usp_ArchiveDatabase";
+		BaseDAL baseDAL = new BaseDAL();
+		baseDAL.CommandText = "usp_ArchiveDatabase";
 		// The date is passed straight to usp_ArchiveDatabase, which decides which rows it covers.
-		bal.AddParameter("@Date",date);
-		bal.ExecuteNoResults();
+		baseDAL.AddParameter("@Date",date);
+		baseDAL.ExecuteNoResults();
 		}
 
 

@@ -55,18 +55,18 @@ namespace SelleRio
         {
             //Get all of the details on the printer
             List<int> inQueue = new List<int>();
-            foreach (PrintSystemJobInfo printfo in queue.GetPrintJobInfoCollection())
+            foreach (PrintSystemJobInfo job in queue.GetPrintJobInfoCollection())
             {
-                inQueue.Add(printfo.JobIdentifier);
+                inQueue.Add(job.JobIdentifier);
  
-                if (!submitted.Contains(printfo.JobIdentifier))
+                if (!submitted.Contains(job.JobIdentifier))
                 {
-                    iJobID = printfo.JobIdentifier;
-                    strUser = printfo.Submitter;
+                    iJobID = job.JobIdentifier;
+                    strUser = job.Submitter;
                     strMachine = GetMachineName();
-                    strDoc = printfo.Name;
-                    iPages = printfo.NumberOfPages;
-                    iSize = printfo.JobSize;
+                    strDoc = job.Name;
+                    iPages = job.NumberOfPages;
+                    iSize = job.JobSize;
 
                     int startIndex = strMachine.LastIndexOf("\\") + 1;
                     int endIndex = strMachine.Length;
@@ -79,24 +79,24 @@ namespace SelleRio
                     {
                         case 0: //Allow
                             {
-                                printfo.Resume();
+                                job.Resume();
                                 break;
                             }
                         case 1:
                             {
-                                printfo.Resume();
+                                job.Resume();
                                 break;
                             }
                         case -1:
                             {
                                 Notification.SendNotification(strMac);
-                                printfo.Cancel();
+                                job.Cancel();
                                 break;
                             }
                             
                         case -2:
                             {
-                                printfo.Cancel();
+                                job.Cancel();
                                 break;
                             }   
                     }
@@ -181,10 +181,10 @@ namespace SelleRio
 
 
             ManagementObjectSearcher WmiSearch = new ManagementObjectSearcher("SELECT * FROM Win32_PrintJob WHERE JobID = " + iJobID);
-            foreach (ManagementObject Printer in WmiSearch.Get())
+            foreach (ManagementObject job in WmiSearch.Get())
             {
                 //Assign machine name to machinename variable
-                machinename = Printer.Properties["HostPrintQueue"].Value.ToString();
+                machinename = job.Properties["HostPrintQueue"].Value.ToString();
             }
 
             return machinename;
@@ -193,16 +193,16 @@ namespace SelleRio
         void PauseCheckSpooling()
         {
             //start the loop
-            foreach (PrintSystemJobInfo paused in queue.GetPrintJobInfoCollection())
+            foreach (PrintSystemJobInfo job in queue.GetPrintJobInfoCollection())
             {
                 //This loop only applies to new jobs
-                if (!submitted.Contains(paused.JobIdentifier))
+                if (!submitted.Contains(job.JobIdentifier))
                 {
                     //Pause the job
-                    paused.Pause();
+                    job.Pause();
 
                     //check to see if it is spooling
-                    if (paused.IsSpooling)
+                    if (job.IsSpooling)
                         Thread.Sleep(2000);                            
                 }
                  

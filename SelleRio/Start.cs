@@ -40,7 +40,7 @@ namespace SelleRio
             EventQuery eventQuery = new EventQuery("SELECT * FROM __InstanceCreationEvent WITHIN .2 WHERE TargetInstance ISA 'Win32_PrintJob'");          
 
             // Set the event handler
-            oHandler = StartUp;
+            oHandler = JobArrived;
 
             //Initialize the ManagementEventWatcher object with
             //objects that describe the management query scope
@@ -54,7 +54,7 @@ namespace SelleRio
             watcher.Start();
         }
 
-        void StartUp(object sender, EventArrivedEventArgs e)
+        void JobArrived(object sender, EventArrivedEventArgs e)
         {
             //If Monitor is disabled, pause the queue until changed
             DataTable dt = SelectStatements.ReturnDuplicateSettings();

@@ -5,7 +5,7 @@ namespace ValviNo
     public class ReadReg
     {
         Microsoft.Win32.RegistryKey baseRegistryKey;
-        Microsoft.Win32.RegistryKey rkey1;
+        Microsoft.Win32.RegistryKey settingsKey;
         string res=null;
         private string key= "SOFTWARE\\Valbeno Limited\\Valbeno Printer Manager";
 		private string RegVal;
@@ -21,13 +21,13 @@ namespace ValviNo
         {
             baseRegistryKey = Microsoft.Win32.Registry.LocalMachine;
             // CreateSubKey creates the key if it is missing.
-            rkey1 = baseRegistryKey.CreateSubKey(key);
+            settingsKey = baseRegistryKey.CreateSubKey(key);
         }
 
         public string ReadRegValue()
         {
             // GetValue returns null for an absent name, so ToString then throws.
-            res = rkey1.GetValue(RegVal).ToString();
+            res = settingsKey.GetValue(RegVal).ToString();
             return res;
         }
     }

@@ -5,7 +5,7 @@ namespace ValviNo
     public class WriteReg
     {
         Microsoft.Win32.RegistryKey baseRegistryKey;
-        Microsoft.Win32.RegistryKey rkey1;
+        Microsoft.Win32.RegistryKey settingsKey;
         private string _sBaseKey = "SOFTWARE\\Valbeno Limited\\Valbeno Printer Manager";
         private string _sKey;
         public string KeyNameToWrite
@@ -24,12 +24,12 @@ namespace ValviNo
             // CreateSubKey opens the product key for writing and creates it if missing, so this
             // constructor needs write access to the machine-wide section.
             baseRegistryKey = Microsoft.Win32.Registry.LocalMachine;
-            rkey1 = baseRegistryKey.CreateSubKey(_sBaseKey);
+            settingsKey = baseRegistryKey.CreateSubKey(_sBaseKey);
         }
         public void WriteToReg()
         {
             // Set KeyNameToWrite and ValueToWrite first; the value is stored as a string.
-            rkey1.SetValue(_sKey, _sValue);
+            settingsKey.SetValue(_sKey, _sValue);
         }
     }
 }
