@@ -50,8 +50,7 @@ namespace ElroVo
 			registry.Value = "ConnectionString";
 			// Whatever the registry returns is used as the connection string unchanged. A missing
 			// or malformed value surfaces only when the connection is first opened.
-			string strCon = registry.ReadRegValue();
-			con.ConnectionString = strCon;
+			con.ConnectionString = registry.ReadRegValue();
 			cmd.Connection = con;
 			// Every command text set on this class is treated as a stored procedure name, never as
 			// inline SQL.
@@ -64,14 +63,12 @@ namespace ElroVo
 
 		public DataTable  ExecuteDataTable()
 		{
-			SqlDataAdapter da = null;
-			DataTable dt = null;
-			da = new SqlDataAdapter();
+			SqlDataAdapter da = new SqlDataAdapter();
 			// The command text is copied from CommandText at execute time, so CommandText may be
 			// changed between calls on the same instance.
 			cmd.CommandText = strCommand;
 			da.SelectCommand = cmd;
-			dt = new DataTable();
+			DataTable dt = new DataTable();
 			// Fill opens and closes the connection itself when it finds it closed, which is why
 			// this method does not call Open or Close.
 			da.Fill(dt);
@@ -89,8 +86,7 @@ namespace ElroVo
 				// The scalar is turned into a string here. If the procedure returns no rows,
 				// ExecuteScalar gives null and this line throws a NullReferenceException. Callers that
 				// need a number parse the string again.
-				object oResult = cmd.ExecuteScalar().ToString();
-				return oResult;
+				return cmd.ExecuteScalar().ToString();
 			}
 			finally
 			{
@@ -489,8 +485,7 @@ return int.Parse(baseDAL.ExecuteScalar().ToString());
 			baseDAL.AddParameter("@Method",1);
 			// The scalar returned by usp_Users is parsed as an int and returned to the caller. The
 			// same parsing rules as ExecuteScalar apply.
-			int creditcount = int.Parse(baseDAL.ExecuteScalar().ToString());
-			return creditcount;
+			return int.Parse(baseDAL.ExecuteScalar().ToString());
 		}
 
 
@@ -649,8 +644,7 @@ return exception.Message;
 
 			// Method 2 on usp_Users is the update path. The scalar it returns is parsed as an int,
 			// like in AddUser.
-			int creditcount = int.Parse(baseDAL.ExecuteScalar().ToString());
-			return creditcount;
+			return int.Parse(baseDAL.ExecuteScalar().ToString());
 		}
 
 		public void AllocateCredits(int user, int credits , string comments)

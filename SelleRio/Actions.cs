@@ -68,10 +68,7 @@ namespace SelleRio
                     iPages = job.NumberOfPages;
                     iSize = job.JobSize;
 
-                    int startIndex = strMachine.LastIndexOf("\\") + 1;
-                    int endIndex = strMachine.Length;
-                    int length = endIndex - startIndex;
-                    string strMac = strMachine.Substring(startIndex, length);
+                    string strMac = strMachine.Substring(strMachine.LastIndexOf("\\") + 1);
 
                     iResult = BLL.SubmitJob(strPrinter, strUser, strMachine, strDoc, iPages, iSize);
 

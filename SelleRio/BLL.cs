@@ -33,9 +33,7 @@ namespace SelleRio
             data.AddParameter("@TotalPages", totalpages);
             data.AddParameter("@TotalSize", totalsize);
 
-            int result = int.Parse(data.ExecuteScalar().ToString());
-
-            return result;
+            return int.Parse(data.ExecuteScalar().ToString());
         }
     }
 }

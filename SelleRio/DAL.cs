@@ -18,20 +18,17 @@ namespace SelleRio
         public DAL()
         {
             registry.Value = "ConnectionString";
-            string Value = registry.ReadRegValue();
-            con.ConnectionString = Value;
+            con.ConnectionString = registry.ReadRegValue();
             cmd.Connection = con;
             cmd.CommandType = CommandType.StoredProcedure;
         }
         public DataTable ExecuteDataTable()
         {
-            SqlDataAdapter da = null;
-            DataTable dt = null;
-            da = new SqlDataAdapter();
+            SqlDataAdapter da = new SqlDataAdapter();
 
             cmd.CommandText = strCommand;
             da.SelectCommand = cmd;
-            dt = new DataTable();
+            DataTable dt = new DataTable();
 
             da.Fill(dt);
 
@@ -43,8 +40,7 @@ namespace SelleRio
             Open();
             try
             {
-                object result = cmd.ExecuteScalar().ToString();
-                return result;
+                return cmd.ExecuteScalar().ToString();
             }
             finally
             {

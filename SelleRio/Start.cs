@@ -48,7 +48,7 @@ namespace SelleRio
             watcher = new ManagementEventWatcher(scope, eventQuery);
 
             //Register for the EventArrived event.
-            watcher.EventArrived += new EventArrivedEventHandler(oHandler.Invoke);
+            watcher.EventArrived += oHandler;
 
             //Start listening for events.
             watcher.Start();

@@ -58,19 +58,14 @@ namespace ValdaRio
                     result = resCol[counter];
                     if (result.Properties.Contains("cn"))
                     {
-                        if (result.Properties.Contains("cn"))
-                        {
-                            // The group name is passed as both staged values, so a group row pairs
-                            // its own name with itself.
-                            insert.StageADUsers((string)result.Properties["cn"][0], (string)result.Properties["cn"][0]);
-                        }
+                        // The group name is passed as both staged values, so a group row pairs
+                        // its own name with itself.
+                        insert.StageADUsers((string)result.Properties["cn"][0], (string)result.Properties["cn"][0]);
                     }
                 }
             }
 
-            DataTable dtGroups = select.TempADUsers(false);
-
-            return dtGroups;
+            return select.TempADUsers(false);
         }
 
         public DataTable PollUsers()
@@ -106,9 +101,7 @@ namespace ValdaRio
             }
 
             // The false flag returns the staged list without filtering by group.
-            DataTable dtUsers = select.TempADUsers(false);
-
-            return dtUsers;
+            return select.TempADUsers(false);
         }
 
         public DataTable GetUsersFromGroup(string group)
@@ -154,9 +147,7 @@ namespace ValdaRio
 
             // The staged rows are read back filtered to the requested group. Users must be staged
             // first, because this reads the staging table, not the search results.
-            DataTable dtUsers = select.TempADUsers(true,group);
-
-            return dtUsers;
+            return select.TempADUsers(true,group);
         }
     }
 }

@@ -6,7 +6,6 @@ namespace ValviNo
     {
         Microsoft.Win32.RegistryKey baseRegistryKey;
         Microsoft.Win32.RegistryKey settingsKey;
-        string res=null;
         private string key= "SOFTWARE\\Valbeno Limited\\Valbeno Printer Manager";
 		private string RegVal;
         /// <summary>
@@ -27,8 +26,7 @@ namespace ValviNo
         public string ReadRegValue()
         {
             // GetValue returns null for an absent name, so ToString then throws.
-            res = settingsKey.GetValue(RegVal).ToString();
-            return res;
+            return settingsKey.GetValue(RegVal).ToString();
         }
     }
 }
