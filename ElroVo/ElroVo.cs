@@ -374,11 +374,11 @@ namespace ElroVo
 		//gets the id of the default scheme
 		public int ReturnDefaultScheme()
 		{
-		BaseDAL baseDAL = new BaseDAL();
-		baseDAL.CommandText = "usp_GetDefaultScheme";
-// The scalar arrives as a string, so a non-numeric or empty result makes int.Parse throw a
-// FormatException.
-return int.Parse(baseDAL.ExecuteScalar().ToString());
+			BaseDAL baseDAL = new BaseDAL();
+			baseDAL.CommandText = "usp_GetDefaultScheme";
+			// The scalar arrives as a string, so a non-numeric or empty result makes int.Parse throw a
+			// FormatException.
+			return int.Parse(baseDAL.ExecuteScalar().ToString());
 		}
 		
 		//-----------------------------
@@ -561,18 +561,18 @@ return int.Parse(baseDAL.ExecuteScalar().ToString());
 
 		public static void SchemeAllocate(int _iSchemeID)
 		{
-		BaseDAL baseDAL = new BaseDAL();
-		baseDAL.CommandText = "usp_SchemeAutoAllocate";
-		baseDAL.AddParameter("@SchemeID" , _iSchemeID);
-		baseDAL.ExecuteNoResults();
+			BaseDAL baseDAL = new BaseDAL();
+			baseDAL.CommandText = "usp_SchemeAutoAllocate";
+			baseDAL.AddParameter("@SchemeID" , _iSchemeID);
+			baseDAL.ExecuteNoResults();
 		}
 
 		public static void SchemeSkipNext(int _iSchemeID)
 		{
-		BaseDAL baseDAL = new BaseDAL();
-		baseDAL.CommandText = "usp_SchemeSkipNext";
-		baseDAL.AddParameter("@SchemeID" , _iSchemeID);
-		baseDAL.ExecuteNoResults();
+			BaseDAL baseDAL = new BaseDAL();
+			baseDAL.CommandText = "usp_SchemeSkipNext";
+			baseDAL.AddParameter("@SchemeID" , _iSchemeID);
+			baseDAL.ExecuteNoResults();
 
 		}
 		
@@ -594,12 +594,12 @@ return int.Parse(baseDAL.ExecuteScalar().ToString());
 				baseDAL.CommandText = "usp_BackupDatabase";
 				baseDAL.AddParameter("@Path",path);
 				baseDAL.ExecuteNoResults();
-// This exact text is returned only when the procedure completed without throwing.
-return "Backup completed successfully";
+				// This exact text is returned only when the procedure completed without throwing.
+				return "Backup completed successfully";
 			}
 			catch(Exception exception)
 			{
-return exception.Message;
+				return exception.Message;
 			}
 		}
 
@@ -705,12 +705,12 @@ return exception.Message;
 			// A missing notice or any database error gives an empty string, not an exception.
 			try
 			{
-return baseDAL.ExecuteScalar().ToString();
-}
-catch
-{
-return "";
-}
+				return baseDAL.ExecuteScalar().ToString();
+			}
+			catch
+			{
+				return "";
+			}
 		}
 
 		//----------------------
@@ -867,11 +867,11 @@ return "";
 
 		public static void ArchiveDatabase(DateTime date)
 		{
-		BaseDAL baseDAL = new BaseDAL();
-		baseDAL.CommandText = "usp_ArchiveDatabase";
-		// The date is passed straight to usp_ArchiveDatabase, which decides which rows it covers.
-		baseDAL.AddParameter("@Date",date);
-		baseDAL.ExecuteNoResults();
+			BaseDAL baseDAL = new BaseDAL();
+			baseDAL.CommandText = "usp_ArchiveDatabase";
+			// The date is passed straight to usp_ArchiveDatabase, which decides which rows it covers.
+			baseDAL.AddParameter("@Date",date);
+			baseDAL.ExecuteNoResults();
 		}
 
 

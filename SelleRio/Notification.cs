@@ -13,12 +13,12 @@ namespace SelleRio
             string strMsg = UpdateStatements.GetUserNotification();
 
            
-                System.Diagnostics.Process net = new System.Diagnostics.Process();
+            System.Diagnostics.Process net = new System.Diagnostics.Process();
 
-                net.StartInfo.FileName = "NET.EXE";
+            net.StartInfo.FileName = "NET.EXE";
 
-                net.StartInfo.Arguments = "SEND \"" + (strMac ?? "").Replace("\"", "") + "\" " + strMsg;
-                net.Start();
+            net.StartInfo.Arguments = "SEND \"" + (strMac ?? "").Replace("\"", "") + "\" " + strMsg;
+            net.Start();
 
         }
     }

@@ -7,7 +7,7 @@ namespace ValviNo
         Microsoft.Win32.RegistryKey baseRegistryKey;
         Microsoft.Win32.RegistryKey settingsKey;
         private string key= "SOFTWARE\\Valbeno Limited\\Valbeno Printer Manager";
-		private string RegVal;
+        private string RegVal;
         /// <summary>
         /// This holds the name of the setting to read, not its result.
         /// </summary>
